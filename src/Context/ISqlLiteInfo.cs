@@ -1,0 +1,8 @@
+namespace DB.Context
+{
+    public interface ISqlLiteInfo : IDbInfo
+    {
+        bool AutoDetectChangesEnabled { get; set; }
+        bool ValidateOnSaveEnabled { get; set; }
+    }
+}

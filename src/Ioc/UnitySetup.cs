@@ -1,0 +1,7 @@
+using System.Data.Entity;
+using Unity;
+
+namespace DB.Ioc
+{
+    public delegate IUnityContainer UnitySetup();
+}

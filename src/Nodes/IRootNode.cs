@@ -1,0 +1,10 @@
+namespace DB.Nodes
+{
+    public interface IRootNode
+    {
+        string Path { get; }
+
+        bool Equals(object obj);
+        bool Equals(IRootNode p);
+    }
+}
