@@ -1,3 +1,4 @@
+using System.Linq;
 using Unity;
 using Unity.Resolution;
 
@@ -18,15 +19,13 @@ namespace DB.Info
             var container = Ioc.DbContainer.Get();
 
             Info = container.Resolve<IEventInfo>(
-                new ResolverOverride[] {
                 new ParameterOverrides
                     {
                         {"eventType",  eventType},
                         {"nodeType",  nodeType},
                         {"path",  path},
                         {"roothPath",  roothPath },
-                    }
-                });
+                    }.Cast<ResolverOverride>().ToArray());
 
 
         }

@@ -31,6 +31,7 @@ namespace DB.Ioc
         public static void InitClientDependencies()
         {
             SqlType = SqlConfigurationType.Sqlite;
+            BraberiaContextConfig.SqlType = Context.SqlConfigurationType.Sqlite;
             _container = new UnityContainer();
             _container.RegisterType<IEventInfo, ClientEventInfo>();
             _container.RegisterType<IDbInfo>();
@@ -42,6 +43,7 @@ namespace DB.Ioc
         public static void InitServerDependencies(string dbString)
         {
             SqlType = SqlConfigurationType.Postgesql;
+            BraberiaContextConfig.SqlType = Context.SqlConfigurationType.Postgesql;
             _container = new UnityContainer();
             _container.RegisterType<IEventInfo, ServerEventInfo>();
             _container.RegisterType<PostgresInfo>(

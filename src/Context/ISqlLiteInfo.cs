@@ -1,8 +1,0 @@
-namespace DB.Context
-{
-    public interface ISqlLiteInfo : IDbInfo
-    {
-        bool AutoDetectChangesEnabled { get; set; }
-        bool ValidateOnSaveEnabled { get; set; }
-    }
-}
