@@ -1,4 +1,3 @@
-using System.Linq;
 using Unity;
 using Unity.Resolution;
 
@@ -19,13 +18,12 @@ namespace DB.Info
             var container = Ioc.DbContainer.Get();
 
             Info = container.Resolve<IEventInfo>(
-                new ParameterOverrides
-                    {
-                        {"eventType",  eventType},
-                        {"nodeType",  nodeType},
-                        {"path",  path},
-                        {"roothPath",  roothPath },
-                    }.Cast<ResolverOverride>().ToArray());
+                new ResolverOverride[] {
+                    new ParameterOverride("eventType",  eventType),
+                    new ParameterOverride("nodeType",  nodeType),
+                    new ParameterOverride("path",  path),
+                    new ParameterOverride("roothPath",  roothPath),
+                });
 
 
         }

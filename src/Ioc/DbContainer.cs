@@ -33,7 +33,8 @@ namespace DB.Ioc
             SqlType = SqlConfigurationType.Sqlite;
             BraberiaContextConfig.SqlType = Context.SqlConfigurationType.Sqlite;
             _container = new UnityContainer();
-            _container.RegisterType<IEventInfo, ClientEventInfo>();
+            _container.RegisterType<IEventInfo, ClientEventInfo>(
+                new InjectionConstructor(typeof(EventType), typeof(NodeType), typeof(string), typeof(string)));
             _container.RegisterType<IDbInfo>();
             _container.RegisterType<IDbInfo, SqliteInfo>();
             _container.RegisterType<IArchiveContext, ClientArchiveContext>();

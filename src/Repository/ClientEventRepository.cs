@@ -77,7 +77,7 @@ namespace DB.Repository
 
         public override Event CreateIfParentExists(string pFilePath)
         {
-            pFilePath = pFilePath.Replace(@"\", "/");
+            pFilePath = pFilePath.Replace("/", @"\");
             var foundParentEvent = false;
             var syncDir = SyncDirection.TwoWay;
             var hasHighPrio = false;
@@ -109,6 +109,8 @@ namespace DB.Repository
                 {
                     syncDir = (SyncDirection)Enum.Parse(typeof(SyncDirection), parentEvent.SyncDirection);
                 }
+
+                foundParentEvent = true;
             }
 
             if (foundParentEvent)
