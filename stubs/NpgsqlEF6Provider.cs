@@ -51,7 +51,7 @@ namespace Npgsql
 
         protected override string GetDbProviderManifestToken(DbConnection connection)
         {
-            using (var sqliteConnection = new SQLiteConnection())
+            using (var sqliteConnection = new SQLiteConnection("Data Source=:memory:"))
             {
                 return SqlGenerator.GetProviderManifestToken(sqliteConnection);
             }

@@ -14,6 +14,7 @@ namespace DB.Repository
     public class ServerEventRepository : EventRepository
     {
         private const int FULLSYNCEXPIRY_SECONDS = 2592000; // 30 days, before a full sync is demanded.
+        private const string DSTAMP_FORMAT = "yyyy-MM-dd HH:mm:ss.fff"; // creationdstamp is text in this form, as in Event.CreationDstamp.
 
         protected ServerArchiveContext Context
         {
@@ -62,11 +63,11 @@ namespace DB.Repository
                 else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
                 {
                     newEvents = Context.Database.SqlQuery<Event>("SELECT * FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
-                    workspaceName, syncFromDstamp, locationId).ToList();
+                    workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId).ToList();
                 }
                 else
                 {
-                    List<object> parameters = new List<object> { workspaceName, syncFromDstamp, locationId };
+                    List<object> parameters = new List<object> { workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId };
                     String permissionClause = "(";
                     for (int i = 0; i < permissions.Count(); i++)
                     {
@@ -104,13 +105,13 @@ namespace DB.Repository
                 }
                 else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
                 {
-                    eventCount =
-                    Context.Database.SqlQuery<int>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
-                        pWorkspaceName, pSyncFromDstamp, pLocationId).Single();
+                    eventCount = (int)
+                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
+                        pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
                 }
                 else
                 {
-                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp, pLocationId };
+                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
                     String permissionClause = "(";
                     for (int i = 0; i < permissions.Count(); i++)
                     {
@@ -122,8 +123,8 @@ namespace DB.Repository
                         }
                     }
                     permissionClause += ")";
-                    eventCount =
-                    Context.Database.SqlQuery<int>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " +permissionClause,
+                    eventCount = (int)
+                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " +permissionClause,
                         parameters.ToArray()).Single();
                 }
 
@@ -150,13 +151,13 @@ namespace DB.Repository
                 }
                 else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
                 {
-                    eventCount =
-                    Context.Database.SqlQuery<int>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2",
-                        pWorkspaceName, pSyncFromDstamp, pLocationId).Single();
+                    eventCount = (int)
+                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2",
+                        pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
                 }
                 else
                 {
-                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp, pLocationId };
+                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
                     String permissionClause = "(";
                     for (int i = 0; i < permissions.Count(); i++)
                     {
@@ -168,8 +169,8 @@ namespace DB.Repository
                         }
                     }
                     permissionClause += ")";
-                    eventCount =
-                    Context.Database.SqlQuery<int>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2 AND " + permissionClause,
+                    eventCount = (int)
+                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2 AND " + permissionClause,
                         parameters.ToArray()).Single();
                 }
 

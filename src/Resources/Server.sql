@@ -1,0 +1,9 @@
+-- Server archive and data ownage tables on PostgreSQL, as ServerArchiveContext and
+-- ServerDataOwnageContext map them. Per-workspace node tables filesystemindex_<workspace> have
+-- the columns of filesystemindex.
+CREATE TABLE IF NOT EXISTS public.event (id text PRIMARY KEY, path text, nodetype text, eventtype text, parent text, workspacename text, locationid text, creationdstamp text, filepath text GENERATED ALWAYS AS (path) STORED);
+CREATE TABLE IF NOT EXISTS public.filesystemindex (id text PRIMARY KEY, workspacename text, path text, hash text, mtime integer NOT NULL DEFAULT 0, ctime integer NOT NULL DEFAULT 0, hidden boolean NOT NULL DEFAULT false, size bigint NOT NULL DEFAULT 0, type text, readonly boolean NOT NULL DEFAULT false, parent text);
+CREATE TABLE IF NOT EXISTS public.setting (id text PRIMARY KEY, name text, value text);
+CREATE TABLE IF NOT EXISTS public.acl (id text PRIMARY KEY, accountname text, workspacename text, accesstype text, path text);
+CREATE TABLE IF NOT EXISTS public.workspace (id text PRIMARY KEY, name text, path text, revisionpath text, trashpath text, quarantinepath text, archivepath text, thumbnailpath text, rootalias text, lastupdatedstamp timestamp NOT NULL, creationdstamp timestamp NOT NULL, diskusage bigint NOT NULL DEFAULT 0, diskusagedstamp timestamp NOT NULL, quota bigint NOT NULL DEFAULT 0, quotawarninglevel bigint NOT NULL DEFAULT 0, imagepath text, temppath text, storagebackend text, indexstatus text);
+CREATE TABLE IF NOT EXISTS public."Workspacelocation" (id text PRIMARY KEY, locationid text, workspacename text, syncnextfromdstamp timestamp NOT NULL, syncstartdstamp timestamp NOT NULL, syncstopdstamp timestamp NOT NULL, syncfromdstamp timestamp NOT NULL, lastfullsyncdstamp timestamp NOT NULL, stolen boolean NOT NULL DEFAULT false, creationdstamp timestamp NOT NULL);
