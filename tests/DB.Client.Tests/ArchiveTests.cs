@@ -58,6 +58,27 @@ namespace DB.Client.Tests
         }
 
         [Fact]
+        public void CompleteRecoversWhenAnotherUnitOfWorkDeletedTheUpdatedRow()
+        {
+            using (var archive = new ClientArchive())
+            using (var uow = archive.Open())
+            {
+                uow.Settings.SetByName("a", 1);
+                uow.Complete();
+                var setting = uow.Settings.GetByName("a");
+                using (var other = archive.Open())
+                {
+                    other.Settings.Remove(other.Settings.GetByName("a"));
+                    Assert.Equal(1, other.Complete());
+                }
+                setting.Value = "2";
+                uow.Settings.Update(setting);
+                Assert.Equal(0, uow.Complete());
+                Assert.Empty(archive.Open().Settings.GetAll());
+            }
+        }
+
+        [Fact]
         public void GetBeforeTheContainerIsInitialisedThrows()
         {
             DbContainer.Init(() => null);
