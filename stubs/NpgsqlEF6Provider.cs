@@ -62,22 +62,6 @@ namespace Npgsql
             return SqlGenerator.GetProviderManifest(manifestToken);
         }
 
-        protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, System.Data.Entity.Core.Metadata.Edm.StoreItemCollection storeItemCollection)
-        {
-            try
-            {
-                using (var probe = new NpgsqlConnection(connection.ConnectionString))
-                {
-                    probe.Open();
-                    return true;
-                }
-            }
-            catch (PostgresException)
-            {
-                return false;
-            }
-        }
-
         /// <summary>
         /// Rewrites [name] to "name" outside string literals; the rest of the SQL is common to both.
         /// </summary>
