@@ -1,13 +1,15 @@
 using System;
 using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace DB.Context
 {
-    public class ServerArchiveContext : ArchiveContext
+    public class ServerArchiveContext : ArchiveContext, IDbModelCacheKeyProvider
     {
         private string _Nmsa = "";
+        public string CacheKey => _Nmsa;
         public ServerArchiveContext(PostgresInfo databaseInfo) :
            base((IPostgressInfo)databaseInfo) { }
 

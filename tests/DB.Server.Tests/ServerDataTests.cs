@@ -52,6 +52,23 @@ namespace DB.Server.Tests
         }
 
         [Fact]
+        public void ContextWithNmsaReadsItsWorkspaceIndexAfterAPlainContext()
+        {
+            var server = new ServerArchive();
+            var info = new PostgresInfo(ServerArchive.Connection);
+            using (var plain = new ServerArchiveContext(info))
+            {
+                Assert.Empty(plain.Nodes.ToList());
+            }
+            ServerArchive.Execute("CREATE TABLE IF NOT EXISTS filesystemindex_nm (LIKE filesystemindex INCLUDING ALL); TRUNCATE filesystemindex_nm");
+            ServerArchive.Execute("INSERT INTO filesystemindex_nm (id, workspacename, path, parent, type) VALUES ('1', 'nm', '/only-in-nm', '', 'File')");
+            using (var context = new ServerArchiveContext(info, "nm"))
+            {
+                Assert.Equal("/only-in-nm", context.Nodes.Single().Path);
+            }
+        }
+
+        [Fact]
         public void SettingsAreAddedThenUpdated()
         {
             var server = new ServerArchive();
