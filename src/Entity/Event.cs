@@ -16,6 +16,7 @@ namespace DB.Entity
         public Event(IEventInfo info)
         {
             if (info is IClientEventInfo) InitWithClientInfo(info as IClientEventInfo);
+            if (info is IServerEventInfo) InitWithServerInfo(info as IServerEventInfo);
         }
 
         private void InitializeInfo(IEventInfo info)

@@ -121,6 +121,12 @@ namespace DB.Repository
                     ret = new Event(info as IClientEventInfo);
                     Add(ret);
                 }
+                else if (info is IServerEventInfo)
+                {
+                    (info as IServerEventInfo).Path = path;
+                    ret = new Event(info as IServerEventInfo);
+                    Add(ret);
+                }
 
                 return ret;
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DB.Entity;
+using DB.Info;
 using Xunit;
 
 namespace DB.Server.Tests
@@ -27,6 +28,24 @@ namespace DB.Server.Tests
                 Assert.Equal(4, events.Count);
                 Assert.Equal("2026-12-01 11:00:00.000", events.Single(e => e.Path == "docs/a.txt").CreationDstamp);
                 Assert.Empty(uow.Events.GetEventsByWorkspace("other"));
+            }
+        }
+
+        [Fact]
+        public void EventCreatedFromAServerInfoIsSavedWithItsWorkspaceLocationAndStamp()
+        {
+            var server = new ServerArchive();
+            var info = new EventInfoBulder(EventType.New, NodeType.Directory, "", "/srv/ws/")
+                .SetWorkspaceName("ws").SetLocationId("loc2").SetCreationDstamp("2026-12-25 09:00:00.000").Info;
+            using (var uow = server.Archive())
+            {
+                Assert.NotNull(uow.Events.Create("/srv/ws/docs/new", info));
+                Assert.Equal(1, uow.Complete());
+            }
+            using (var uow = server.Archive())
+            {
+                var e = uow.Events.GetEventsByWorkspace("ws").Single();
+                Assert.Equal(("docs/new", "loc2", "2026-12-25 09:00:00.000", "Directory"), (e.Path, e.LocationId, e.CreationDstamp, e.NodeType));
             }
         }
 
