@@ -67,11 +67,20 @@ namespace DB
         {
 
             // Runs only for a named file that does not yet exist, so an existing database is never
-            // rescripted; an empty Database skips creation entirely.
+            // rescripted; an empty Database skips creation entirely. A file whose tables could not
+            // be created is deleted again, so the next run starts over.
             if (!String.IsNullOrEmpty(databaseInfo.Database) && ((File.Exists(databaseInfo.Database)) == false))
             {
                 SQLiteConnection.CreateFile(databaseInfo.Database);
-                CreateTables(databaseInfo);
+                try
+                {
+                    CreateTables(databaseInfo);
+                }
+                catch
+                {
+                    File.Delete(databaseInfo.Database);
+                    throw;
+                }
             }
         }
 
@@ -115,12 +124,13 @@ namespace DB
                     // Each line of the script runs as its own command, so every statement must fit
                     // on one line; if the script is missing, the new file is left without tables.
                     File.ReadAllLines(archivePath)
-                    .Select(cmdText => new SQLiteCommand(cmdText, con))
                     .ToList()
-                    .ForEach(cmd =>
+                    .ForEach(cmdText =>
                     {
-                        cmd.ExecuteNonQuery();
-                        cmd.Dispose();
+                        using (var cmd = new SQLiteCommand(cmdText, con))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
                     });
                 }
 

@@ -18,11 +18,20 @@ namespace DB
         public static void CreateSQLiteDataBase(IDbInfo pDatabaseInfo, string pDatabaseName)
         {
             // Only a missing file is created and scripted, so an existing database is never
-            // rebuilt; an empty path does nothing.
+            // rebuilt; an empty path does nothing. A file whose tables could not be created is
+            // deleted again, so the next call starts over.
             if (!string.IsNullOrEmpty(pDatabaseInfo.Database) && !File.Exists(pDatabaseInfo.Database))
             {
                 SQLiteConnection.CreateFile(pDatabaseInfo.Database);
-                CreateTables(pDatabaseInfo, pDatabaseName);
+                try
+                {
+                    CreateTables(pDatabaseInfo, pDatabaseName);
+                }
+                catch
+                {
+                    File.Delete(pDatabaseInfo.Database);
+                    throw;
+                }
             }
         }
 
@@ -60,8 +69,10 @@ namespace DB
                     {
                         foreach (var cmd in File.ReadAllLines(path).Select(cmdText => new SQLiteCommand(cmdText, con)))
                         {
-                            cmd.ExecuteNonQuery();
-                            cmd.Dispose();
+                            using (cmd)
+                            {
+                                cmd.ExecuteNonQuery();
+                            }
                         }
                     }
 

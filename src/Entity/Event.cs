@@ -55,7 +55,7 @@ namespace DB.Entity
         public bool IsHighPriority {
             get
             {
-                return bool.Parse(HighPriority);
+                return HighPriority != null && bool.Parse(HighPriority);
             }
             set
             {
@@ -87,24 +87,24 @@ namespace DB.Entity
 
             Event p = (Event)obj;
             return
-            NodeType.Equals(p.NodeType) &&
-            EventType.Equals(p.EventType) &&
-            Path.Equals(p.Path) &&
-            SyncStatus.Equals(p.SyncStatus) &&
-            SyncDirection.Equals(p.SyncDirection) &&
-            HighPriority.Equals(p.HighPriority);
+            Equals(NodeType, p.NodeType) &&
+            Equals(EventType, p.EventType) &&
+            Equals(Path, p.Path) &&
+            Equals(SyncStatus, p.SyncStatus) &&
+            Equals(SyncDirection, p.SyncDirection) &&
+            Equals(HighPriority, p.HighPriority);
         }
 
         public override int GetHashCode()
         {
             return unchecked(
                 (((((17 *
-                 23 ^ NodeType.GetHashCode()) *
-                 23 ^ EventType.GetHashCode()) *
-                 23 ^ Path.GetHashCode()) *
-                 23 ^ SyncStatus.GetHashCode()) *
-                 23 ^ SyncDirection.GetHashCode()) *
-                 23 ^ HighPriority.GetHashCode()
+                 23 ^ (NodeType?.GetHashCode() ?? 0)) *
+                 23 ^ (EventType?.GetHashCode() ?? 0)) *
+                 23 ^ (Path?.GetHashCode() ?? 0)) *
+                 23 ^ (SyncStatus?.GetHashCode() ?? 0)) *
+                 23 ^ (SyncDirection?.GetHashCode() ?? 0)) *
+                 23 ^ (HighPriority?.GetHashCode() ?? 0)
             );
         }
     }

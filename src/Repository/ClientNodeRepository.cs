@@ -65,15 +65,7 @@ namespace DB.Repository
 
         public override List<Node> GetNewNodes(string pPath, string pAccountName, string pWorkspaceName)
         {
-            List<Node> nodes = new List<Node>();
-
-            try
-            {
-                return Find(node => node.Path == pPath).ToList();
-            }
-            catch (Exception) { }
-
-            return nodes;
+            return Find(node => node.Path == pPath).ToList();
         }
     }
 

@@ -161,8 +161,11 @@ namespace DB.Repository
             }
             path = path.Trim(Path.DirectorySeparatorChar);
             var ret = GetByPath(path);
-            ret.SyncStatus = status.ToString();
-            Update(ret);
+            if (ret != null)
+            {
+                ret.SyncStatus = status.ToString();
+                Update(ret);
+            }
             return ret;
         }
 

@@ -50,8 +50,9 @@ namespace DB.UnifOfWork
 
         /// <summary>
         /// Copies current database values into the conflicting entries' original values, so the
-        /// next save writes the client's values over them; the result is true on every path, so a
-        /// conflict always leads to another try while attempts remain.
+        /// next save writes the client's values over them; the result is true, so a conflict
+        /// always leads to another try while attempts remain. An entry that cannot be resolved
+        /// ends the save with its exception.
         /// </summary>
         private static bool TrySaving(DbUpdateConcurrencyException ex)
         {
@@ -77,6 +78,7 @@ namespace DB.UnifOfWork
                 catch (Exception e)
                 {
                     Console.WriteLine("Error during resolving DbUpdateConcurrencyExceptions: " + e.Message);
+                    throw;
                 }
             }
             return saveFailed;

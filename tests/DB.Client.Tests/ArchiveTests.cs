@@ -111,5 +111,34 @@ namespace DB.Client.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AFailingScriptLineLeavesNoFileSoTheNextRunCreatesTheTables()
+        {
+            var script = Path.Combine(AppContext.BaseDirectory, "..", "Resources", "Archive.sql");
+            var good = File.ReadAllText(script);
+            using (var archive = new ClientArchive())
+            {
+                try
+                {
+                    File.WriteAllText(script, good + "NOT A STATEMENT\n");
+                    DbContainer.InitClientDependencies();
+                    Assert.Throws<SQLiteException>(() => new ClientArchiveContext(new SqliteInfo(archive.File)));
+                    Assert.False(File.Exists(archive.File));
+                    File.Copy(script, Path.ChangeExtension(script, ".broken.sql"), true);
+                    Assert.Throws<SQLiteException>(() => SqliteHelper.CreateSQLiteDataBase(new DB.Data.Connection.SqliteInfo(archive.File), "Archive.broken"));
+                    Assert.False(File.Exists(archive.File));
+                }
+                finally
+                {
+                    File.WriteAllText(script, good);
+                    File.Delete(Path.ChangeExtension(script, ".broken.sql"));
+                }
+                using (var uow = archive.Open())
+                {
+                    Assert.Empty(uow.Events.GetAll());
+                }
+            }
+        }
     }
 }

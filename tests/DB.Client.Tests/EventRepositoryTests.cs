@@ -116,6 +116,10 @@ namespace DB.Client.Tests
                 uow.Events.Create(@"a\d", ClientArchive.Info(EventType.New, SyncDirection.ClientToServer));
                 uow.Complete();
                 Assert.Equal("TwoWay", uow.Events.CreateIfParentExists(@"a\d\e.txt").SyncDirection);
+
+                uow.Events.Add(new DB.Entity.Event { Path = "p", EventType = "New", NodeType = "Directory", SyncStatus = "ToSync", SyncDirection = "TwoWay" });
+                uow.Complete();
+                Assert.False(uow.Events.CreateIfParentExists(@"p\f.txt").IsHighPriority);
             }
         }
 
