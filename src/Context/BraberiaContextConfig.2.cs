@@ -5,7 +5,7 @@ using System.Data.Entity;
 using System.Data.SQLite;
 using System.Data.SQLite.EF6;
 
-namespace DB.Context
+namespace DB.Context.V2
 {
     public class BraberiaContextConfig : DbConfiguration
     {

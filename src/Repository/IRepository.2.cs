@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-namespace DB.Repository
+namespace DB.Repository.V2
 {
     public interface IRepository<TEntity> where TEntity : class
     {

@@ -4,7 +4,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 
-namespace DB.Repository
+namespace DB.Repository.V2
 {
     public class Repository<TEntity> : IRepository<TEntity> where TEntity : class
     {
