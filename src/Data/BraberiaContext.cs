@@ -81,25 +81,30 @@ namespace DB.Data
             var result = 0;
 
             // The context's own connection is opened and closed by hand around the command, and is
-            // also closed before throwing.
+            // also closed when the query fails or throws.
             var conn = Database.GetDbConnection();
             conn.Open();
 
-            using (var cmd = conn.CreateCommand())
+            try
             {
-                cmd.CommandText = pSql;
-                // The scalar goes through ToString, so any numeric type works: a SQLite COUNT
-                // giving 42 becomes the int 42, while a non-integer result throws.
-                if (!int.TryParse(cmd.ExecuteScalar().ToString(), out var res))
+                using (var cmd = conn.CreateCommand())
                 {
-                    conn.Close();
-                    throw new Exception("Failed to run query " + pSql);
-                }
+                    cmd.CommandText = pSql;
+                    // The scalar goes through ToString, so any numeric type works: a SQLite COUNT
+                    // giving 42 becomes the int 42, while a non-integer or missing result throws.
+                    if (!int.TryParse(cmd.ExecuteScalar()?.ToString(), out var res))
+                    {
+                        throw new Exception("Failed to run query " + pSql);
+                    }
 
-                result = res;
+                    result = res;
+                }
+            }
+            finally
+            {
+                conn.Close();
             }
 
-            conn.Close();
             return result;
         }
     }

@@ -38,6 +38,9 @@ namespace DB.Server.Tests
             same.TemplateDatabase = "template0";
             Assert.False(info.Equals(same));
             Assert.False(info.Equals(null));
+            var colon = new PostgresInfo("pgsql:host=db;password=a:b=c;dbname=app");
+            Assert.Equal(("a:b=c", "app"), (colon.Password, colon.Database));
+            Assert.True(new PostgresInfo("pgsql:host=db").Equals(new PostgresInfo("pgsql:host=db")));
             Assert.Throws<NotSupportedException>(() => new PostgresInfo("sqlite:db"));
         }
     }

@@ -42,7 +42,7 @@ namespace DB.Data.Connection
 		{
 			// For "pgsql:host=db;port=5432;dbname=app" the prefix must be pgsql, and the rest
 			// gives Host db, Port 5432 and Database app.
-			var connectionArr = pConnectionString.Split(':');
+			var connectionArr = pConnectionString.Split(new[] { ':' }, 2);
 
 			if (connectionArr[0] != "pgsql")
 			{
@@ -59,7 +59,7 @@ namespace DB.Data.Connection
 					continue;
 				}
 
-				var settingArr = setting.Split('=');
+				var settingArr = setting.Split(new[] { '=' }, 2);
 				var key = settingArr[0];
 				var value = settingArr[1];
 				// Keys are matched without regard to case, values are kept as written, and unknown
@@ -135,15 +135,15 @@ namespace DB.Data.Connection
 				return false;
 			}
 
-			if (pInfo.Database.Equals(Database)
-				&& pInfo.Host.Equals(Host)
+			if (string.Equals(pInfo.Database, Database)
+				&& string.Equals(pInfo.Host, Host)
 				&& pInfo.MaxPoolSize.Equals(MaxPoolSize)
-				&& pInfo.Password.Equals(Password)
+				&& string.Equals(pInfo.Password, Password)
 				&& pInfo.Port.Equals(Port)
-				&& pInfo.UserName.Equals(UserName)
-				&& pInfo.AdminDatabase.Equals(AdminDatabase)
+				&& string.Equals(pInfo.UserName, UserName)
+				&& string.Equals(pInfo.AdminDatabase, AdminDatabase)
 				&& pInfo.SslMode.Equals(SslMode)
-				&& pInfo.TemplateDatabase.Equals(TemplateDatabase))
+				&& string.Equals(pInfo.TemplateDatabase, TemplateDatabase))
 			{
 				return true;
 			}
