@@ -27,23 +27,23 @@ namespace DB.Context
 
         /// <summary>
         /// Expects for example "pgsql:host=db;port=5432;dbname=app;user=u;password=p": the prefix
-        /// is checked, then each option after the colon is split at '=' and matched by key. Unknown
-        /// keys are ignored, and missing ones leave null or 0.
+        /// is checked, then each option after the first colon is split at its first '=' and
+        /// matched by key. Unknown keys are ignored, and missing ones leave null or 0.
         /// </summary>
         public PostgresInfo(string pConnectionString)
         {
-            var parts = pConnectionString.Split(':');
+            var parts = pConnectionString.Split(new[] { ':' }, 2);
 
             if (parts[0] != "pgsql")
                 throw new NotSupportedException("Only Postgres is supported");
 
-            var options = parts[1].Split(';');
+            var options = parts[1].Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var option in options)
             {
-                // Every option needs an '=', else keyValue[1] throws IndexOutOfRangeException, so
-                // the string must not end with ';'.
-                var keyValue = option.Split('=');
+                // Every option needs an '=', else keyValue[1] throws IndexOutOfRangeException; empty
+                // options, as after a trailing ';', are dropped, and a value keeps any further '='.
+                var keyValue = option.Split(new[] { '=' }, 2);
 
                 string key = keyValue[0];
                 string value = keyValue[1];

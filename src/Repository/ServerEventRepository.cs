@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.SQLite;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Unity;
 
 namespace DB.Repository
@@ -30,10 +31,7 @@ namespace DB.Repository
         {
             List<DB.Entity.Event> events = new List<DB.Entity.Event>();
 
-            try
-            {
-                events = Find(e => e.WorkspaceName == workspaceName).ToList();
-            } catch (Exception) { }
+            events = Find(e => e.WorkspaceName == workspaceName).ToList();
 
             return events;
         }
@@ -49,42 +47,37 @@ namespace DB.Repository
         public override List<Event> GetNewEvents(string workspaceName, string locationId, DateTime syncFromDstamp, string accountName)
         {
             List<Event> newEvents = new List<Event>();
-            try
+            List<Acl> permissions;
+            using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
             {
-                List<Acl> permissions;
-                using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
-                {
-                    permissions = _uow.Acls.GetPermissions(accountName, workspaceName);
-                }
-                if (permissions.Count == 0)
-                {
-                    return newEvents;
-                }
-                else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
-                {
-                    newEvents = Context.Database.SqlQuery<Event>("SELECT * FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
-                    workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId).ToList();
-                }
-                else
-                {
-                    List<object> parameters = new List<object> { workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId };
-                    String permissionClause = "(";
-                    for (int i = 0; i < permissions.Count(); i++)
-                    {
-                        permissionClause += "filepath LIKE @p" + parameters.Count + " ";
-                        parameters.Add(permissions[i].Path + "/%");
-                        if (i < permissions.Count() - 1)
-                        {
-                            permissionClause += "OR ";
-                        }
-                    }
-                    permissionClause += ")";
-                    newEvents = Context.Database.SqlQuery<Event>("SELECT * FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " + permissionClause,
-                       parameters.ToArray()).ToList();
-                }
-               
+                permissions = _uow.Acls.GetPermissions(accountName, workspaceName);
             }
-            catch (Exception) { }
+            if (permissions.Count == 0)
+            {
+                return newEvents;
+            }
+            else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
+            {
+                newEvents = Context.Database.SqlQuery<Event>("SELECT * FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
+                workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId).ToList();
+            }
+            else
+            {
+                List<object> parameters = new List<object> { workspaceName, syncFromDstamp.ToString(DSTAMP_FORMAT), locationId };
+                String permissionClause = "(";
+                for (int i = 0; i < permissions.Count(); i++)
+                {
+                    permissionClause += "filepath LIKE @p" + parameters.Count + " ";
+                    parameters.Add(Regex.Replace(permissions[i].Path + "/", @"[\\%_]", @"\$0") + "%");
+                    if (i < permissions.Count() - 1)
+                    {
+                        permissionClause += "OR ";
+                    }
+                }
+                permissionClause += ")";
+                newEvents = Context.Database.SqlQuery<Event>("SELECT * FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " + permissionClause,
+                   parameters.ToArray()).ToList();
+            }
 
             return newEvents;
         }
@@ -92,45 +85,39 @@ namespace DB.Repository
         public override int GetNewEventCount(string pWorkspaceName, string pLocationId, DateTime pSyncFromDstamp, string pAccountName)
         {
             int eventCount = 0;
-            try
+            List<Acl> permissions;
+            using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
             {
-                List<Acl> permissions;
-                using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
-                {
-                    permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
-                }
-                if (permissions.Count == 0)
-                {
-                    return eventCount;
-                }
-                else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
-                {
-                    eventCount = (int)
-                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
-                        pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
-                }
-                else
-                {
-                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
-                    String permissionClause = "(";
-                    for (int i = 0; i < permissions.Count(); i++)
-                    {
-                        permissionClause += "filepath LIKE @p" + parameters.Count + " ";
-                        parameters.Add(permissions[i].Path + "/%");
-                        if (i < permissions.Count() - 1)
-                        {
-                            permissionClause += "OR ";
-                        }
-                    }
-                    permissionClause += ")";
-                    eventCount = (int)
-                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " +permissionClause,
-                        parameters.ToArray()).Single();
-                }
-
-               
+                permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
             }
-            catch (Exception) { }
+            if (permissions.Count == 0)
+            {
+                return eventCount;
+            }
+            else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
+            {
+                eventCount = (int)
+                Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2",
+                    pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
+            }
+            else
+            {
+                List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
+                String permissionClause = "(";
+                for (int i = 0; i < permissions.Count(); i++)
+                {
+                    permissionClause += "filepath LIKE @p" + parameters.Count + " ";
+                    parameters.Add(Regex.Replace(permissions[i].Path + "/", @"[\\%_]", @"\$0") + "%");
+                    if (i < permissions.Count() - 1)
+                    {
+                        permissionClause += "OR ";
+                    }
+                }
+                permissionClause += ")";
+                eventCount = (int)
+                Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid != @p2 AND " +permissionClause,
+                    parameters.ToArray()).Single();
+            }
 
             return eventCount;
         }
@@ -138,45 +125,39 @@ namespace DB.Repository
         public override int GetNewEventCountByLocationID(string pWorkspaceName, string pLocationId, DateTime pSyncFromDstamp, string pAccountName)
         {
             int eventCount = 0;
-            try
+            List<Acl> permissions;
+            using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
             {
-                List<Acl> permissions;
-                using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
-                {
-                    permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
-                }
-                if (permissions.Count == 0)
-                {
-                    return eventCount;
-                }
-                else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
-                {
-                    eventCount = (int)
-                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2",
-                        pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
-                }
-                else
-                {
-                    List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
-                    String permissionClause = "(";
-                    for (int i = 0; i < permissions.Count(); i++)
-                    {
-                        permissionClause += "filepath LIKE @p" + parameters.Count + " ";
-                        parameters.Add(permissions[i].Path + "/%");
-                        if (i < permissions.Count() - 1)
-                        {
-                            permissionClause += "OR ";
-                        }
-                    }
-                    permissionClause += ")";
-                    eventCount = (int)
-                    Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2 AND " + permissionClause,
-                        parameters.ToArray()).Single();
-                }
-
-                
+                permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
             }
-            catch (Exception) { }
+            if (permissions.Count == 0)
+            {
+                return eventCount;
+            }
+            else if (permissions.First().Path == null || permissions.First().Path == "/" || permissions.First().Path == String.Empty)
+            {
+                eventCount = (int)
+                Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2",
+                    pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId).Single();
+            }
+            else
+            {
+                List<object> parameters = new List<object> { pWorkspaceName, pSyncFromDstamp.ToString(DSTAMP_FORMAT), pLocationId };
+                String permissionClause = "(";
+                for (int i = 0; i < permissions.Count(); i++)
+                {
+                    permissionClause += "filepath LIKE @p" + parameters.Count + " ";
+                    parameters.Add(Regex.Replace(permissions[i].Path + "/", @"[\\%_]", @"\$0") + "%");
+                    if (i < permissions.Count() - 1)
+                    {
+                        permissionClause += "OR ";
+                    }
+                }
+                permissionClause += ")";
+                eventCount = (int)
+                Context.Database.SqlQuery<long>("SELECT COUNT(*) FROM event WHERE workspacename = @p0 AND creationdstamp >= @p1 AND locationid = @p2 AND " + permissionClause,
+                    parameters.ToArray()).Single();
+            }
 
             return eventCount;
         }
@@ -190,54 +171,50 @@ namespace DB.Repository
         {
             var reason = "";
 
-            try
+            WorkspaceLocation workspaceLoc;
+            Workspace workspace;
+            using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
             {
-                WorkspaceLocation workspaceLoc;
-                Workspace workspace;
-                using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
-                {
-                    workspace = _uow.Workspaces.GetWorkspace(pWorkspaceName);
-                    workspaceLoc = _uow.WorkspaceLocations.GetLocation(pWorkspaceName, pLocationId);
-                }
+                workspace = _uow.Workspaces.GetWorkspace(pWorkspaceName);
+                workspaceLoc = _uow.WorkspaceLocations.GetLocation(pWorkspaceName, pLocationId);
+            }
 
-                if (workspaceLoc.SyncFromDstamp == DateTime.MinValue)
+            if (workspaceLoc.SyncFromDstamp == DateTime.MinValue)
+            {
+                reason = "No known previous sync interval, happens on initial sync";
+                return new Tuple<bool, string>(true, reason);
+            }
+
+            //a timeout period for a full index, to avoid indexing all the time in high change environments.
+            if (workspaceLoc.LastFullSyncDstamp < DateTime.Now.AddSeconds(FULLSYNCEXPIRY_SECONDS * -1))
+            {
+                if (workspace.LastUpdatedStamp > workspaceLoc.SyncFromDstamp)
                 {
-                    reason = "No known previous sync interval, happens on initial sync";
+                    reason = "FullSync interval expired";
                     return new Tuple<bool, string>(true, reason);
                 }
-
-                //a timeout period for a full index, to avoid indexing all the time in high change environments.
-                if (workspaceLoc.LastFullSyncDstamp < DateTime.Now.AddSeconds(FULLSYNCEXPIRY_SECONDS * -1))
-                {
-                    if (workspace.LastUpdatedStamp > workspaceLoc.SyncFromDstamp)
-                    {
-                        reason = "FullSync interval expired";
-                        return new Tuple<bool, string>(true, reason);
-                    }
-                }
-                else if (workspace.LastUpdatedStamp >= workspaceLoc.SyncFromDstamp)
-                {
-                    //New events count
-                    int eventCount = this.GetNewEventCount(workspace.Name, workspaceLoc.LocationId, workspaceLoc.SyncFromDstamp, pAccountName);
-
-                    if (eventCount > 1000)
-                    {
-                        reason = "More than 1000 events";
-                        return new Tuple<bool, string>(true, reason);
-                    }
-                    else if (eventCount == 0 ) 
-                    { // If no events from other clients, must just be local events, check if anything local not updated yet
-                        int internalEventCount = this.GetNewEventCountByLocationID(workspace.Name, workspaceLoc.LocationId, workspaceLoc.SyncFromDstamp, pAccountName);
-                        if (internalEventCount <= 0) 
-                        {
-                            reason = "No paths to sync, but the last modified date was updated (missed paths)";
-                            return new Tuple<bool, string>(true, reason);
-                        }
-                    }
-
-                }
             }
-            catch (Exception) { }
+            else if (workspace.LastUpdatedStamp >= workspaceLoc.SyncFromDstamp)
+            {
+                //New events count
+                int eventCount = this.GetNewEventCount(workspace.Name, workspaceLoc.LocationId, workspaceLoc.SyncFromDstamp, pAccountName);
+
+                if (eventCount > 1000)
+                {
+                    reason = "More than 1000 events";
+                    return new Tuple<bool, string>(true, reason);
+                }
+                else if (eventCount == 0 ) 
+                { // If no events from other clients, must just be local events, check if anything local not updated yet
+                    int internalEventCount = this.GetNewEventCountByLocationID(workspace.Name, workspaceLoc.LocationId, workspaceLoc.SyncFromDstamp, pAccountName);
+                    if (internalEventCount <= 0) 
+                    {
+                        reason = "No paths to sync, but the last modified date was updated (missed paths)";
+                        return new Tuple<bool, string>(true, reason);
+                    }
+                }
+
+            }
 
             return new Tuple<bool, string>(false, reason);
         }

@@ -32,7 +32,8 @@ namespace DB.Repository
 
         public override void DeleteTree(string pPath, string workSpace)
         { 
-            var paramPath = new NpgsqlParameter("@path", pPath + System.IO.Path.DirectorySeparatorChar + "%");
+            // LIKE's wildcards and escape character in the folder's own path match only themselves.
+            var paramPath = new NpgsqlParameter("@path", Regex.Replace(pPath + System.IO.Path.DirectorySeparatorChar, @"[\\%_]", @"\$0") + "%");
             var paramWs = new NpgsqlParameter("@ws", workSpace);
             Context.Database.ExecuteSqlCommand("DELETE FROM filesystemindex WHERE workspacename = @ws AND path like @path;", paramWs, paramPath);
 
@@ -75,48 +76,42 @@ namespace DB.Repository
         {
             List<Node> newNodes = new List<Node>();
 
-            try
+            List<Acl> permissions;
+            using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
             {
-                List<Acl> permissions;
-                using (IDataOwnageUnitOfWork _uow = DbContainer.Get().Resolve<IDataOwnageUnitOfWork>())
-                {
-                    permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
-                }
-                if (permissions.Count == 0)
-                {
-                    return newNodes;
-                }
-                if (!Regex.IsMatch(pWorkspaceName ?? String.Empty, @"^\w+$"))
-                {
-                    return newNodes;
-                }
-                else if (permissions.Any(p => String.IsNullOrEmpty(p.Path) || p.Path == "/"))
-                {
-                    newNodes = Context.Database.SqlQuery<Node>(String.Format("SELECT * FROM filesystemindex_{0} WHERE parent = @p0 ", pWorkspaceName),
-                     pPath).ToList();
-                }
-                else
-                {
-                    List<object> parameters = new List<object> { pPath };
-                    String permissionClause = "(";
-                    for (int i = 0; i < permissions.Count(); i++)
-                    {
-                        String paramName = "@p" + parameters.Count;
-                        parameters.Add(permissions[i].Path);
-                        permissionClause += "(parent = " + paramName + " OR path = " + paramName + " )";
-                        if (i < permissions.Count() - 1)
-                        {
-                            permissionClause += "OR ";
-                        }
-                    }
-                    permissionClause += ")";
-                    newNodes = Context.Database.SqlQuery<Node>(String.Format("SELECT * FROM filesystemindex_{0} WHERE parent = @p0 AND ", pWorkspaceName) + permissionClause,
-                            parameters.ToArray()).ToList();
-                }
-
-               
+                permissions = _uow.Acls.GetPermissions(pAccountName, pWorkspaceName);
             }
-            catch (Exception) { }
+            if (permissions.Count == 0)
+            {
+                return newNodes;
+            }
+            if (!Regex.IsMatch(pWorkspaceName ?? String.Empty, @"^\w+$"))
+            {
+                return newNodes;
+            }
+            else if (permissions.Any(p => String.IsNullOrEmpty(p.Path) || p.Path == "/"))
+            {
+                newNodes = Context.Database.SqlQuery<Node>(String.Format("SELECT * FROM filesystemindex_{0} WHERE parent = @p0 ", pWorkspaceName),
+                 pPath).ToList();
+            }
+            else
+            {
+                List<object> parameters = new List<object> { pPath };
+                String permissionClause = "(";
+                for (int i = 0; i < permissions.Count(); i++)
+                {
+                    String paramName = "@p" + parameters.Count;
+                    parameters.Add(permissions[i].Path);
+                    permissionClause += "(parent = " + paramName + " OR path = " + paramName + " )";
+                    if (i < permissions.Count() - 1)
+                    {
+                        permissionClause += "OR ";
+                    }
+                }
+                permissionClause += ")";
+                newNodes = Context.Database.SqlQuery<Node>(String.Format("SELECT * FROM filesystemindex_{0} WHERE parent = @p0 AND ", pWorkspaceName) + permissionClause,
+                        parameters.ToArray()).ToList();
+            }
 
             return newNodes;
         }

@@ -21,7 +21,8 @@ namespace DB.Repository
             {
                 workspaceLoc = Find(w => (w.WorkspaceName == pWorkspaceName && w.LocationId == pLocationId)).First();
             }
-            catch (Exception) { }
+            // No matching row leaves the blank object; a database error reaches the caller.
+            catch (InvalidOperationException) { }
 
             return workspaceLoc;
         }

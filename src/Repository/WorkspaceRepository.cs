@@ -21,7 +21,8 @@ namespace DB.Repository
             {
                 workspace = Find(w => w.Name == pWorkspaceName).First();
             }
-            catch (Exception) { }
+            // No matching row leaves the blank object; a database error reaches the caller.
+            catch (InvalidOperationException) { }
 
             return workspace;
         }
@@ -37,7 +38,8 @@ namespace DB.Repository
             {
                 status = Find(w => w.Name == pWorkspaceName).Select(ws => ws.IndexStatus).First();
             }
-            catch (Exception) { }
+            // No matching row leaves the blank object; a database error reaches the caller.
+            catch (InvalidOperationException) { }
 
             return status;
         }

@@ -2,6 +2,7 @@ using System;
 using DB.Context;
 using DB.Entity;
 using DB.Ioc;
+using DB.Repository;
 using DB.UnifOfWork;
 using Unity;
 using Xunit;
@@ -28,6 +29,13 @@ namespace DB.Server.Tests
         public static void Execute(string sql) => Query.Execute(sql, new PostgresInfo(Connection));
 
         public IArchiveUnitOfWork Archive() => DbContainer.Get().Resolve<IArchiveUnitOfWork>();
+
+        /// <summary>Events of a database that does not exist, so each of their queries fails.</summary>
+        public static ServerEventRepository MissingDatabaseEvents()
+        {
+            var info = new PostgresInfo(Connection);
+            return new ServerEventRepository(new ServerArchiveContext(new PostgresInfo(info.Host, info.Port, "missing", info.UserName, info.Password)));
+        }
 
         public IDataOwnageUnitOfWork Ownage() => DbContainer.Get().Resolve<IDataOwnageUnitOfWork>();
 

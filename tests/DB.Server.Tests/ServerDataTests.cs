@@ -18,7 +18,7 @@ namespace DB.Server.Tests
             var server = new ServerArchive();
             using (var uow = server.Archive())
             {
-                uow.Nodes.AddRange(new[] { NewNode("d", ""), NewNode($"d{sep}a", "d"), NewNode("e", ""), NewNode("e", "", "other") });
+                uow.Nodes.AddRange(new[] { NewNode("d", ""), NewNode($"d{sep}a", "d"), NewNode("e", ""), NewNode("e", "", "other"), NewNode($"a_b{sep}c", "a_b"), NewNode($"axb{sep}c", "axb") });
                 uow.Complete();
                 Assert.Equal($"d{sep}a", uow.Nodes.GetByParent("d", "ws").Single().Path);
                 Assert.Equal(5, uow.Nodes.GetFirstByPath("e", "ws").Size);
@@ -27,10 +27,12 @@ namespace DB.Server.Tests
 
                 uow.Nodes.DeleteNode("e", "ws", NodeType.File);
                 uow.Nodes.DeleteNode("d", "ws", NodeType.Directory);
+                uow.Nodes.DeleteNode("a_b", "ws", NodeType.Directory);
             }
             using (var uow = server.Archive())
             {
-                Assert.Equal("other", uow.Nodes.GetAll().Single().WorkspaceName);
+                Assert.Equal(new[] { $"axb{sep}c", "e" }, uow.Nodes.GetAll().Select(n => n.Path).OrderBy(p => p));
+                Assert.Equal("other", uow.Nodes.GetAll().Single(n => n.Path == "e").WorkspaceName);
             }
         }
 

@@ -68,9 +68,15 @@ namespace DB.Server.Tests
                 Assert.Equal(2, uow.Events.GetNewEventCount("ws", "here", From, "ann"));
                 Assert.Equal(1, uow.Events.GetNewEventCountByLocationID("ws", "here", From, "ann"));
             }
+            server.Grant("bob", "ws", "ReadOnly", "do_s");
+            using (var uow = server.Archive())
+            {
+                Assert.Empty(uow.Events.GetNewEvents("ws", "here", From, "bob"));
+            }
+            Assert.ThrowsAny<Exception>(() => ServerArchive.MissingDatabaseEvents().GetNewEvents("ws", "here", From, "ann"));
         }
 
-        private static Tuple<bool, string> FullSync(DateTime syncFrom, DateTime lastFullSync, DateTime workspaceUpdated, bool withEvents = false)
+        private static Tuple<bool, string> FullSync(DateTime syncFrom, DateTime lastFullSync, DateTime workspaceUpdated, bool withEvents = false, bool missingEvents = false)
         {
             var server = new ServerArchive();
             server.Grant("ann", "ws", "ReadWrite", "/");
@@ -85,6 +91,10 @@ namespace DB.Server.Tests
                 uow.WorkspaceLocations.Add(new WorkspaceLocation { WorkspaceName = "ws", LocationId = "here", SyncFromDstamp = syncFrom, LastFullSyncDstamp = lastFullSync,
                     SyncNextFromDstamp = now, SyncStartDstamp = now, SyncStopDstamp = now, CreationDstamp = now });
                 uow.Complete();
+            }
+            if (missingEvents)
+            {
+                return ServerArchive.MissingDatabaseEvents().FullSyncRequired("ws", "here", "ann");
             }
             using (var uow = server.Archive())
             {
@@ -101,6 +111,7 @@ namespace DB.Server.Tests
             Assert.Equal(Tuple.Create(false, ""), FullSync(now.AddDays(-1), now.AddDays(-31), now.AddDays(-2)));
             Assert.Equal(Tuple.Create(true, "No paths to sync, but the last modified date was updated (missed paths)"), FullSync(now.AddDays(-2), now, now.AddDays(-1)));
             Assert.Equal(Tuple.Create(false, ""), FullSync(now.AddDays(-2), now, now.AddDays(-1), withEvents: true));
+            Assert.ThrowsAny<Exception>(() => FullSync(now.AddDays(-2), now, now.AddDays(-1), missingEvents: true));
         }
     }
 }
