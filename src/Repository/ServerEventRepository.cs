@@ -29,9 +29,7 @@ namespace DB.Repository
 
         public override System.Collections.Generic.List<DB.Entity.Event> GetEventsByWorkspace(string workspaceName)
         {
-            List<DB.Entity.Event> events = new List<DB.Entity.Event>();
-
-            events = Find(e => e.WorkspaceName == workspaceName).ToList();
+            List<DB.Entity.Event> events = Find(e => e.WorkspaceName == workspaceName).ToList();
 
             return events;
         }
