@@ -58,9 +58,8 @@ namespace DB
         {
             CreateSQLiteDataBase(databaseInfo);
 
-            ISqlLiteInfo ctx = (ISqlLiteInfo)databaseInfo;
-            Configuration.AutoDetectChangesEnabled = ctx.AutoDetectChangesEnabled;
-            Configuration.ValidateOnSaveEnabled = ctx.ValidateOnSaveEnabled;
+            Configuration.AutoDetectChangesEnabled = databaseInfo.AutoDetectChangesEnabled;
+            Configuration.ValidateOnSaveEnabled = databaseInfo.ValidateOnSaveEnabled;
         }
 
         private void CreateSQLiteDataBase(IDbInfo databaseInfo)

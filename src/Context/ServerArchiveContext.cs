@@ -11,10 +11,10 @@ namespace DB.Context
         private string _Nmsa = "";
         public string CacheKey => _Nmsa;
         public ServerArchiveContext(PostgresInfo databaseInfo) :
-           base((IPostgressInfo)databaseInfo) { }
+           base(databaseInfo) { }
 
         public ServerArchiveContext(PostgresInfo databaseInfo, string nmsa) :
-            base((IPostgressInfo)databaseInfo)
+            base(databaseInfo)
         {
             _Nmsa = String.Format("_{0}", nmsa);
         }

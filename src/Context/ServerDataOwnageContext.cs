@@ -5,7 +5,7 @@ namespace DB.Context
     [DbConfigurationType(typeof(BraberiaContextConfig))]
     public class ServerDataOwnageContext : DataOwnageContext
     {
-        public ServerDataOwnageContext(PostgresInfo databaseInfo) : base((IPostgressInfo)databaseInfo) { }
+        public ServerDataOwnageContext(PostgresInfo databaseInfo) : base(databaseInfo) { }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {

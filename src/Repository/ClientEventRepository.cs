@@ -10,7 +10,7 @@ namespace DB.Repository
 {
     public class ClientEventRepository : EventRepository
     {
-        protected new ClientArchiveContext Context { get { return _context as ClientArchiveContext; } }
+        protected ClientArchiveContext Context { get { return _context as ClientArchiveContext; } }
 
         public ClientEventRepository(ClientArchiveContext context) : base(context)
         {

@@ -115,16 +115,16 @@ namespace DB.Repository
             {
                 if (info is IClientEventInfo)
                 {
-                    (info as IClientEventInfo).NodeType = NodeType.File;
-                    (info as IClientEventInfo).Path = path;
+                    info.NodeType = NodeType.File;
+                    info.Path = path;
                     (info as IClientEventInfo).SyncStatus = SyncStatus.ToSync;
-                    ret = new Event(info as IClientEventInfo);
+                    ret = new Event(info);
                     Add(ret);
                 }
                 else if (info is IServerEventInfo)
                 {
-                    (info as IServerEventInfo).Path = path;
-                    ret = new Event(info as IServerEventInfo);
+                    info.Path = path;
+                    ret = new Event(info);
                     Add(ret);
                 }
 

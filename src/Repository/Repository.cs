@@ -84,7 +84,7 @@ namespace DB.Repository
             // Attach throws if another instance with the same ID is already tracked; marking the
             // entry Modified makes the save write every mapped column.
             this._entities.Attach(entity);
-            this._context.Entry(entity).State = System.Data.Entity.EntityState.Modified;
+            this._context.Entry(entity).State = EntityState.Modified;
         }
     }
 }
