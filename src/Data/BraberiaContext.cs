@@ -78,8 +78,6 @@ namespace DB.Data
         /// <returns></returns>
         public int CustomCountQuery(string pSql)
         {
-            var result = 0;
-
             // The context's own connection is opened and closed by hand around the command, and is
             // also closed when the query fails or throws.
             var conn = Database.GetDbConnection();
@@ -97,15 +95,13 @@ namespace DB.Data
                         throw new Exception("Failed to run query " + pSql);
                     }
 
-                    result = res;
+                    return res;
                 }
             }
             finally
             {
                 conn.Close();
             }
-
-            return result;
         }
     }
 }

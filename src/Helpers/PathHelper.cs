@@ -18,7 +18,7 @@ namespace DB.Helpers
                 var currentDirectory = Directory.GetCurrentDirectory();
                 var fullPath = Path.GetFullPath(currentDirectory + pPath); // create full os-specific path
                 var index = fullPath.IndexOf(currentDirectory);
-                var relPath = index < 0 ? fullPath : fullPath.Remove(index, Directory.GetCurrentDirectory().Length);
+                var relPath = index < 0 ? fullPath : fullPath.Remove(index, currentDirectory.Length);
                 // we are root, don't trim
                 if (pPath.Trim() != @"\")
                     relPath = relPath.Trim('\\', '/'); // trim leading and trailing backslashes and forward slashes

@@ -14,10 +14,9 @@ namespace DB.Repository
 
         public List<Acl> GetPermissions(string pAccountName, string pWorkspaceName)
         {
-            var perms = new List<Acl>();
             var ret = new List<Acl>();
 
-            perms = Find(a => a.AccountName == pAccountName && a.WorkspaceName == pWorkspaceName && a.AccessType != "LicenseExpired" && a.AccessType != "None").ToList();
+            var perms = Find(a => a.AccountName == pAccountName && a.WorkspaceName == pWorkspaceName && a.AccessType != "LicenseExpired" && a.AccessType != "None").ToList();
 
             if (perms.Count() == 0)
             {
@@ -80,7 +79,7 @@ namespace DB.Repository
 
     public class ServerAclRepository : AclRepository
     {
-        protected new ServerDataOwnageContext Context { get { return _context as ServerDataOwnageContext; } }
+        protected ServerDataOwnageContext Context { get { return _context as ServerDataOwnageContext; } }
 
         public ServerAclRepository(ServerDataOwnageContext context) : base(context)
         {

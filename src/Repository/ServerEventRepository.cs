@@ -27,11 +27,9 @@ namespace DB.Repository
         {
         }
 
-        public override System.Collections.Generic.List<DB.Entity.Event> GetEventsByWorkspace(string workspaceName)
+        public override List<Event> GetEventsByWorkspace(string workspaceName)
         {
-            List<DB.Entity.Event> events = Find(e => e.WorkspaceName == workspaceName).ToList();
-
-            return events;
+            return Find(e => e.WorkspaceName == workspaceName).ToList();
         }
 
         /// <summary>
@@ -225,7 +223,7 @@ namespace DB.Repository
         {
             return new List<Event>(); //Not used, only used on client
         }
-        public override DB.Entity.Event CreateIfParentExists(string pFilePath) { return null; }
-        public override System.Collections.Generic.List<DB.Entity.Event> ClearEvents() { return new List<Event>(); }
+        public override Event CreateIfParentExists(string pFilePath) { return null; }
+        public override List<Event> ClearEvents() { return new List<Event>(); }
         }
     }

@@ -25,7 +25,6 @@ namespace DB.UnifOfWork
             // the caller.
             var saveFailed = false;
             var attempts = 10;
-            int saveChanges;
 
             do
             {
@@ -34,16 +33,14 @@ namespace DB.UnifOfWork
 
                 try
                 {
-
-                    saveChanges = this._context.SaveChanges();
-                    return saveChanges;
+                    return this._context.SaveChanges();
                 }
                 catch (DbUpdateConcurrencyException ex)
                 {
                     saveFailed = TrySaving(ex);
                 }
             }
-            while (saveFailed == true && attempts > 0);
+            while (saveFailed && attempts > 0);
 
             return 0;
         }
@@ -56,8 +53,6 @@ namespace DB.UnifOfWork
         /// </summary>
         private static bool TrySaving(DbUpdateConcurrencyException ex)
         {
-            var saveFailed = true;
-
             foreach (var entry in ex.Entries)
             {
                 try
@@ -81,7 +76,7 @@ namespace DB.UnifOfWork
                     throw;
                 }
             }
-            return saveFailed;
+            return true;
         }
 
         public virtual void Dispose()
