@@ -8,15 +8,15 @@ namespace DB.Context
 {
     public class ServerArchiveContext : ArchiveContext, IDbModelCacheKeyProvider
     {
-        private string _Nmsa = "";
-        public string CacheKey => _Nmsa;
+        private string _indexTableSuffix = "";
+        public string CacheKey => _indexTableSuffix;
         public ServerArchiveContext(PostgresInfo databaseInfo) :
            base(databaseInfo) { }
 
-        public ServerArchiveContext(PostgresInfo databaseInfo, string nmsa) :
+        public ServerArchiveContext(PostgresInfo databaseInfo, string workspaceName) :
             base(databaseInfo)
         {
-            _Nmsa = String.Format("_{0}", nmsa);
+            _indexTableSuffix = String.Format("_{0}", workspaceName);
         }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
@@ -47,7 +47,7 @@ namespace DB.Context
 
         private void SetupNode(DbModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<Entity.Node>().ToTable(String.Format("filesystemindex{0}", _Nmsa), "public");
+            modelBuilder.Entity<Entity.Node>().ToTable(String.Format("filesystemindex{0}", _indexTableSuffix), "public");
             modelBuilder.Entity<Entity.Node>().Property(n => n.WorkspaceName).HasColumnName("workspacename");
             modelBuilder.Entity<Entity.Node>().Property(n => n.Path).HasColumnName("path");
             modelBuilder.Entity<Entity.Node>().Property(n => n.Hash).HasColumnName("hash");

@@ -44,11 +44,11 @@ namespace DB.Info
             }
             return this;
         }
-        public EventInfoBulder SetSyncStatus(SyncDirection syncDirectory)
+        public EventInfoBulder SetSyncStatus(SyncDirection syncDirection)
         {
             if (Info is IClientEventInfo)
             {
-                (Info as IClientEventInfo).SyncDirection = syncDirectory;
+                (Info as IClientEventInfo).SyncDirection = syncDirection;
             }
             return this;
         }

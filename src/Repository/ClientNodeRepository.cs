@@ -21,12 +21,12 @@ namespace DB.Repository
 
         public override void DeleteByPath(string pPath, string workSpace)
         {
-            _eventContext.Database.ExecuteSqlCommand("DELETE FROM Nodes WHERE Path = @Path", new SQLiteParameter("@Path", pPath));
+            _archiveContext.Database.ExecuteSqlCommand("DELETE FROM Nodes WHERE Path = @Path", new SQLiteParameter("@Path", pPath));
         }
 
         public override void DeleteTree(string pPath, string workSpace)
         {
-            _eventContext.Database.ExecuteSqlCommand("DELETE FROM Nodes WHERE Path like @path;", new SQLiteParameter("@path", pPath + System.IO.Path.DirectorySeparatorChar + "%"));
+            _archiveContext.Database.ExecuteSqlCommand("DELETE FROM Nodes WHERE Path like @path;", new SQLiteParameter("@path", pPath + System.IO.Path.DirectorySeparatorChar + "%"));
             DeleteByPath(pPath, workSpace);
         }
 

@@ -22,7 +22,7 @@ namespace DB.Repository
         public abstract Event CreateIfParentExists(string pFilePath);
         public abstract List<Event> ClearEvents();
 
-        protected ArchiveContext _eventContext { get { return _context as ArchiveContext; } }
+        protected ArchiveContext _archiveContext { get { return _context as ArchiveContext; } }
 
         protected EventRepository(ArchiveContext context) : base(context)
         {
@@ -30,7 +30,7 @@ namespace DB.Repository
 
         public Event GetByPath(string path)
         {
-            return _eventContext.Events.Where(e => e.Path == path).FirstOrDefault();
+            return _archiveContext.Events.Where(e => e.Path == path).FirstOrDefault();
         }
 
         public Event DeleteByPath(string path)
@@ -56,7 +56,7 @@ namespace DB.Repository
                 newEventTypes.Add(eventType.ToString());
             }
 
-            return _eventContext.Events.Any(o => newEventTypes.Contains(o.EventType) && paths.Contains(o.Path));
+            return _archiveContext.Events.Any(o => newEventTypes.Contains(o.EventType) && paths.Contains(o.Path));
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace DB.Repository
         public List<Event> GetParentEvents(string path)
         {
             var lstPaths = GetParentPaths(path);
-            return _eventContext.Events.Where(o => lstPaths.Contains(o.Path)).ToList();
+            return _archiveContext.Events.Where(o => lstPaths.Contains(o.Path)).ToList();
         }
 
         public List<string> GetParentPaths(string path)

@@ -6,7 +6,7 @@ namespace DB.Repository
 {
     public abstract class NodeRepository : Repository<Node>, INodeRepository
     {
-        protected ArchiveContext _eventContext
+        protected ArchiveContext _archiveContext
         {
             get { return _context as ArchiveContext; }
         }

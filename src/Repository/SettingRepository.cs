@@ -6,7 +6,7 @@ namespace DB.Repository
 {
     public class SettingRepository : Repository<Setting>, ISettingRepository
     {
-        protected ArchiveContext _eventContext
+        protected ArchiveContext _archiveContext
         {
             get { return _context as ArchiveContext; }
         }

@@ -54,7 +54,7 @@ namespace DB.Server.Tests
         }
 
         [Fact]
-        public void ContextWithNmsaReadsItsWorkspaceIndexAfterAPlainContext()
+        public void ContextWithAWorkspaceNameReadsItsWorkspaceIndexAfterAPlainContext()
         {
             var server = new ServerArchive();
             var info = new PostgresInfo(ServerArchive.Connection);
